@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Start-up scene: settings and sound are initialized before the first scene loads.
+/// </summary>
+public class MainBootstrap : MonoBehaviour
+{
+    public SoundManager soundManager;
+    void Start()
+    {
+        SettingUtility.Initialize();
+        soundManager.Initiazlize();
+        SceneLoader.Instance.LoadScene(SceneKey.MainMenu);
+    }
+}
