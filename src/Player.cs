@@ -1,5 +1,12 @@
 using UnityEngine;
 using UnityEngine.Events;
+
+public enum CurrentWeapon
+{
+    Melee,
+    Ranged
+}
+
 /// <summary>
 /// Player singleton: owns health and switches between the melee and ranged weapons.
 /// </summary>

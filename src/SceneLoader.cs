@@ -3,6 +3,16 @@ using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 
+public enum SceneKey
+{
+    MainMenu,
+    Settings,
+    Gameplay,
+    BossCut1,
+    BossCut2,
+    BossFight
+}
+
 /// <summary>
 /// Persistent singleton that loads scenes behind a fading loading screen or death screen.
 /// </summary>
