@@ -21,7 +21,7 @@ public class PointerEvents : MonoBehaviour
 public static class Scenes
 {
     public const int PlayerLayer = 8, WeaponLayer = 9, EyesLayer = 10;
-    public const float CutsceneLength = 20f;
+    public const float CutsceneLength = 10f;
     static readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 
     /// <summary>Registers every scene's builder and builds the start-up scene.</summary>

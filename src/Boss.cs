@@ -203,6 +203,8 @@ public class Boss : MonoBehaviour
 
     void Update()
     {
+        EnemyHealth health = GetComponent<EnemyHealth>();
+        hpPercent = health.health / health.maxHealth;
         // These values are recomputed every frame so that changes to hpPercent take effect
         // immediately.
         SafeDistance = Mathf.Lerp(SafeDistanceMin, SafeDistanceMax, hpPercent);

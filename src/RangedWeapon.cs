@@ -63,13 +63,13 @@ public class RangedWeapon : Weapon
     /// </summary>
     public void _setLeftShootpoint(){
         print("Лево");
-        actualShootpoint = shootpointRight;
+        actualShootpoint = shootpointLeft;
         triggerKey = "AttackLeft";
     }
 
     public void _setRightShootpoint(){
         print("Право");
-        actualShootpoint = shootpointLeft;
+        actualShootpoint = shootpointRight;
         triggerKey = "AttackRight";
     }
 }
