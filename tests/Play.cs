@@ -56,5 +56,14 @@ public static class Play
         Engine.Frame();
     }
 
+    /// <summary>Active objects of that name, found one at a time by renaming them for a moment.</summary>
+    public static int CountObjects(string name)
+    {
+        var found = new List<GameObject>();
+        for (GameObject go; (go = GameObject.Find(name)); go.name = "?") found.Add(go);
+        found.ForEach(go => go.name = name);
+        return found.Count;
+    }
+
     public static void NoErrors() => Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 }
