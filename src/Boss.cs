@@ -263,6 +263,7 @@ public class Boss : MonoBehaviour
             previousState = currentState;
             currentState = newState;
             stateChanged = true;
+            stateText.text = newState;
         }
     }
     void GetCloser()
