@@ -165,8 +165,13 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
             if (building || go.prefab) return;
-            var all = go.GetComponentsInChildren<Component>(true)
-                .Where(c => c.gameObject.activeInHierarchy == nowActive).OrderBy(c => c.order).ToList();
+            bool Affected(GameObject g)
+            {
+                for (var t = g.transform; t != go.transform; t = t.parent)
+                    if (!t.gameObject.activeSelf) return false;
+                return true;
+            }
+            var all = go.GetComponentsInChildren<Component>(true).Where(c => Affected(c.gameObject)).OrderBy(c => c.order).ToList();
             foreach (var c in all)
             {
                 if (nowActive) { if (!c.awoken) Wake(c); else if (c is MonoBehaviour b && b.enabled) Send(b, "OnEnable"); }
