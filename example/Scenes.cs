@@ -157,6 +157,7 @@ public static class Scenes
         cut.Invoke("stopMusic", 0);
         cut.Invoke("_gotoAct1", CutsceneLength);
         Obj("Skip").AddComponent<SkipCut1>().With(s => { s.label = SkipLabel(); s.goto1 = cut; });
+        Obj("CursorLock").AddComponent<Sun_Temple.CursorLock>();
     }
 
     static void BossCut1()
@@ -187,7 +188,7 @@ public static class Scenes
     static void Ground() => Box(Obj("Ground"), new Vector3(0, -0.5f, 0), new Vector3(400, 1, 400));
 
     /// <summary>The player rig, its HUD and the pause menu.</summary>
-    static Player PlayerRig()
+    static Player PlayerRig(bool zoom)
     {
         Physics.IgnoreLayerCollision(WeaponLayer, PlayerLayer);
         Physics.IgnoreLayerCollision(WeaponLayer, EyesLayer);
@@ -210,8 +211,8 @@ public static class Scenes
         eye.tag = "MainCamera";
         var cam = eye.AddComponent<Camera>();
         SetField(eye.AddComponent<FirstPersonLook>(), "character", root.transform);
-        eye.AddComponent<Zoom>();
-        eye.AddComponent<FovByVelocity>().With(f => { f.rb = rb; f.cam = cam; });
+        if (zoom) eye.AddComponent<Zoom>();
+        else eye.AddComponent<FovByVelocity>().With(f => { f.rb = rb; f.cam = cam; });
 
         var sword = Obj("Sword", eye.transform, 0.4f, -0.3f, 0.5f);
         var swordAnimator = sword.AddComponent<Animator>();
@@ -338,7 +339,7 @@ public static class Scenes
 
     static void Gameplay1()
     {
-        var player = PlayerRig();
+        var player = PlayerRig(false);
         player.GetComponentInChildren<Camera>().gameObject.AddComponent<SunTemple.CullDistances>();
         Ground();
         Obj("Spawns").AddComponent<PlayerPositionSetter>().points.AddRange(new[]
@@ -395,12 +396,12 @@ public static class Scenes
 
     static void BossFight()
     {
-        var player = PlayerRig();
+        var player = PlayerRig(true);
         Ground();
         var root = Obj("Boss", null, 0, 0, 15);
         root.AddComponent<NavMeshAgent>();
         var animator = root.AddComponent<Animator>();
-        var health = root.AddComponent<EnemyHealth>().With(h => h.maxHealth = h.health = 200);
+        var health = root.AddComponent<EnemyHealth>().With(h => h.maxHealth = h.health = 100);
         var damageBox = Obj("DamageBox", root.transform, 0, 1, 1.2f);
         Box(damageBox, Vector3.zero, new Vector3(1.5f, 2, 1.5f), true);
         var boxScript = damageBox.AddComponent<BossDamageBox>().With(d => d.Damage = 15);

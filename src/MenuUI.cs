@@ -27,7 +27,6 @@ public class MenuUI : MonoBehaviour
     /// Has no effect in the editor.
     /// </summary>
     public void _exit(){
-        SoundManager.Instance.PlaySfx(buttonClip);
         Application.Quit();
     }
 }

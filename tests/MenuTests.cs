@@ -33,7 +33,6 @@ public class MenuTests
         Application.quitting += () => quit = true;
         Play.Click("Exit");
         Assert.True(quit);
-        Assert.Equal(1, Play.Count("sound: one-shot Click at 1.00"));
     }
 
     [Fact]

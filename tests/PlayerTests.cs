@@ -43,8 +43,8 @@ public class PlayerTests
         Engine.RunSeconds(1.5f);
         Assert.InRange(body.position.y, -0.01f, 0.01f);
 
-        // FovByVelocity writes the same field of view after Zoom does, so it is switched off here.
-        Eye.GetComponent<FovByVelocity>().enabled = false;
+        SceneLoader.Instance.LoadScene(SceneKey.BossFight);
+        Play.Until(() => Play.Scene == "BossFight" && !Play.Loading, 5);
         Input.Scroll(10);
         Engine.Frame();
         Assert.Equal(37.5f, Eye.fieldOfView, 2);

@@ -48,9 +48,7 @@ public class SceneryTests
     [Fact]
     public void CursorLockTogglesOnEscapeAndMoveToLayerCanSpareChildren()
     {
-        Play.Start();
-        new GameObject("CursorLock").AddComponent<Sun_Temple.CursorLock>();
-        Engine.Frame();
+        Play.ToGameplay(0);
         Assert.Equal((CursorLockMode.Locked, false), (Cursor.lockState, Cursor.visible));
         Play.Key(KeyCode.Escape);
         Assert.Equal((CursorLockMode.None, true), (Cursor.lockState, Cursor.visible));

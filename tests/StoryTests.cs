@@ -86,7 +86,7 @@ public class StoryTests
         Assert.True(Vector3.Distance(wolf.transform.position, player.transform.position) < distance - 1.5f);
 
         var health = boss.GetComponent<EnemyHealth>();
-        health.TakeDamage(100);
+        health.TakeDamage(50);
         Engine.RunSeconds(1.1f);
         Assert.Equal(500f, Play.Find<RectTransform>("BossBar").sizeDelta.x);
 
@@ -97,7 +97,7 @@ public class StoryTests
         Assert.Equal(3f, Vector3.Distance(before, boss.transform.position), 2);
         Assert.Equal(1, Play.Count("sound: one-shot Dodge at 1.00"));
 
-        health.TakeDamage(100);
+        health.TakeDamage(50);
         Assert.Equal(1, Play.Count("sound: one-shot BossDie at 1.00"));
         Play.Until(() => Play.Scene == "BossCut2", 0.1f);
     }
@@ -111,11 +111,11 @@ public class StoryTests
         boss.DodgeProbMax = 0;
         Play.Key(KeyCode.Mouse0);
         Assert.Equal(14f, boss.SafeDistance);
-        boss.GetComponent<EnemyHealth>().TakeDamage(100);
+        boss.GetComponent<EnemyHealth>().TakeDamage(50);
         Engine.Frame();
         Assert.Equal(0.5f, boss.hpPercent);
         Assert.Equal(12f, boss.SafeDistance);
-        boss.GetComponent<EnemyHealth>().TakeDamage(99);
+        boss.GetComponent<EnemyHealth>().TakeDamage(49.5f);
         Engine.RunSeconds(0.7f);
         Play.Key(KeyCode.Mouse0);
         Engine.Frame();
