@@ -324,9 +324,10 @@ public class Boss : MonoBehaviour
     {
         LastSpawn = Time.time;
         // Only one boss coroutine runs at a time, so starting a summon cancels a pending strike or
-        // dodge.
+        // dodge, and the agent a cancelled dodge had stopped moves again.
         if (currentCoroutine != null) 
             StopCoroutine(currentCoroutine);
+        navAgent.isStopped = false;
         
         currentCoroutine = StartCoroutine(SpawnWolfAfterDelay(0.5f));
     }

@@ -15,15 +15,21 @@ public class EnemyEyes : MonoBehaviour
     
     private bool playerInZone;
     private bool LookingForNow;
+    private bool initialized;
     
 
     void Awake()
     {
-        Initialize();
+        // Enemy may have initialized the eyes already; a second call would drop its listeners.
+        if (!initialized)
+        {
+            Initialize();
+        }
     }
 
     public void Initialize()
     {
+        initialized = true;
         // Replacing the events drops any listeners added in the Inspector or earlier, so Enemy
         // must subscribe after this call.
         OnPlayerViewed = new UnityEvent();

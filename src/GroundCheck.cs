@@ -32,9 +32,8 @@ public class GroundCheck : MonoBehaviour
     /// </summary>
     private void LateUpdate()
     {
-        // The ray reaches twice distanceThreshold below the raised origin, 0.3 with the default
-        // 0.15.
-        var newGrounded = Physics.Raycast(RaycastOrigin, Vector3.down, distanceThreshold * 2f);
+        // The ray reaches distanceThreshold below the transform, from the raised origin.
+        var newGrounded = Physics.Raycast(RaycastOrigin, Vector3.down, RaycastDistance);
         // Grounded fires only on the frame the state changes from airborne to grounded.
         if (newGrounded && !isGrounded)
             Grounded?.Invoke();

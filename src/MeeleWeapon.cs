@@ -30,7 +30,8 @@ public class MeeleWeapon : Weapon
 
     void Update()
     {
-        if(!active){
+        // A click on the paused game's menu is no swing.
+        if(!active || Time.timeScale == 0f){
             return;
         }
         if (Input.GetMouseButtonDown(0)) // 0 = левая кнопка мыши

@@ -93,6 +93,9 @@ public class Pause : MonoBehaviour
 
         // Изменяем состояние
         isPaused = pause;
+        // As in TogglePause, the cursor is freed while paused and locked again on resume.
+        Cursor.lockState = pause ? CursorLockMode.None : CursorLockMode.Locked;
+        Cursor.visible = pause;
 
         // Останавливаем предыдущую корутину если она есть
         if (pauseCoroutine != null)
@@ -245,6 +248,7 @@ public class Pause : MonoBehaviour
         {
             StopCoroutine(pauseCoroutine);
             pauseCoroutine = null;
+            isTransitioning = false;
         }
         UpdateMenuState();
     }

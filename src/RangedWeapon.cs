@@ -30,11 +30,12 @@ public class RangedWeapon : Weapon
         // trigger.
         LastReloadTime = Time.time;
         actualShootpoint = shootpointRight;
+        triggerKey = "AttackRight";
     }
 
     void Update()
     {
-        if(!active){return;}
+        if(!active || Time.timeScale == 0f){return;}
         if (Input.GetMouseButtonDown(0)) // 0 = левая кнопка мыши
         {
             // Casting is not gated by ReloadInterval; every click triggers the animation.

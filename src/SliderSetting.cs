@@ -1,7 +1,8 @@
 /*
  * Binds a Slider on the same object to one stored setting. Moving the slider saves the value,
  * recolours a graphic, picks a random caption above a threshold and plays a rate-limited click. On
- * enable it loads the stored value and then listens for settings resets so it can reload.
+ * enable it loads the stored value and then listens for settings resets so it can reload, until
+ * it is disabled.
  */
 using System.Collections.Generic;
 using TMPro;
@@ -60,6 +61,11 @@ public class SliderSetting : MonoBehaviour
         _applySetting(slider.value);
 
         SettingUtility.OnSettingsReset.AddListener(refreshFromSettings);
+    }
+
+    void OnDisable()
+    {
+        SettingUtility.OnSettingsReset.RemoveListener(refreshFromSettings);
     }
 
     public void _applySetting(float value)

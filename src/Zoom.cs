@@ -15,7 +15,8 @@ public class Zoom : MonoBehaviour
     {
         _camera = GetComponent<Camera>();
 
-        if (_camera)
+        // A camera left zoomed (edit mode saves it so) keeps the inspector value instead.
+        if (_camera && currentZoom == 0)
         {
             // The camera's own FOV replaces the inspector value, so zoom 0 restores it.
             defaultFOV = _camera.fieldOfView;
@@ -28,6 +29,7 @@ public class Zoom : MonoBehaviour
         currentZoom += Input.mouseScrollDelta.y * sensitivity * 0.05f;
         currentZoom = Mathf.Clamp01(currentZoom);
 
-        _camera.fieldOfView = Mathf.Lerp(defaultFOV, maxZoomFOV, currentZoom);
+        if (_camera)
+            _camera.fieldOfView = Mathf.Lerp(defaultFOV, maxZoomFOV, currentZoom);
     }
 }

@@ -59,7 +59,14 @@ public class MenuTests
         music.value = 0.6f;
         Assert.Equal(clicks + 2, Clicks());
 
+        Play.Click("Back");
+        Play.Until(() => Play.Scene == "MainMenu" && !Play.Loading, 5);
+        Play.Click("Settings");
+        Play.Until(() => Play.Scene == "Settings" && !Play.Loading, 5);
+        music = Play.Find<Slider>("MusicVolume");
+        clicks = Clicks();
         Play.Click("Reset");
+        Assert.Equal(clicks + 1, Clicks());
         Assert.Equal(0.7f, music.value);
         Assert.Equal(1f, Play.Find<Slider>("SoundVolume").value);
         Assert.Equal(0.7f, Play.Music.volume);

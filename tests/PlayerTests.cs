@@ -169,6 +169,9 @@ public class PlayerTests
         Assert.InRange(Time.timeScale, 0.3f, 0.7f);
         Engine.RunSeconds(0.3f);
         Assert.Equal((1f, 0f), (menu.alpha, Time.timeScale));
+        float health = Play.Player.health.health;
+        Play.Key(KeyCode.Mouse0);
+        Assert.Equal(health, Play.Player.health.health);
         Play.Click("Resume");
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Engine.RunSeconds(0.6f);
