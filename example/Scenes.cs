@@ -130,7 +130,7 @@ public static class Scenes
         Button("Back", canvas, actions._gotoMenu);
         Button("Reset", canvas, actions._resetSettings);
         var hold = Obj("ResetSaves", canvas);
-        var timer = hold.AddComponent<AсtionByTimer>();
+        var timer = hold.AddComponent<ActionByTimer>();
         timer.image = hold.AddComponent<Image>();
         timer.gradient = Gradient(Color.white, Color.red);
         timer.OnTimerOut.AddListener(actions._resetSaves);

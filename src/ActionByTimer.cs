@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-public class AсtionByTimer : MonoBehaviour
+public class ActionByTimer : MonoBehaviour
 {
     public float timeToAct = 2f;
     public float elapsedTime;
