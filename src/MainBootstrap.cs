@@ -9,7 +9,7 @@ public class MainBootstrap : MonoBehaviour
     void Start()
     {
         SettingUtility.Initialize();
-        soundManager.Initiazlize();
+        soundManager.Initialize();
         SceneLoader.Instance.LoadScene(SceneKey.MainMenu);
     }
 }

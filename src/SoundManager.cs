@@ -1,6 +1,6 @@
 /*
  * Keeps one persistent pair of audio sources built at runtime under this object: a looping music
- * channel and a one-shot effects channel. Initiazlize must be called explicitly and only after
+ * channel and a one-shot effects channel. Initialize must be called explicitly and only after
  * SettingUtility.Initialize, since it subscribes to OnSettingsChanged. Later instances leave
  * Instance alone. Volumes follow the stored settings, except that a running crossfade controls the
  * music volume until it ends.
@@ -25,7 +25,7 @@ public class SoundManager : MonoBehaviour
     public AudioClip musicClip;
     
     
-    public void Initiazlize()
+    public void Initialize()
     {
         if (Instance == null)
         {
