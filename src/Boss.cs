@@ -99,7 +99,7 @@ public class Boss : MonoBehaviour
         navAgent.angularSpeed = 720f; // Быстрый поворот
         navAgent.acceleration = 50f;
         navAgent.stoppingDistance = 0f;
-        // AnimatorContolling turns the boss to face the target instead, which lets it strafe and
+        // AnimatorControlling turns the boss to face the target instead, which lets it strafe and
         // back away while looking at the player.
         navAgent.updateRotation = false; // Будем вращать вручную
         navAgent.autoBraking = true;
@@ -130,13 +130,13 @@ public class Boss : MonoBehaviour
 
         // With defaults Min 0 and Max 8, full health rests every 8 seconds and half health every 4
         // seconds.
-        float randomRestInterval = Mathf.Lerp(RestIntervalMin, RestIntervalMax, hpPercent);
+        float restInterval = Mathf.Lerp(RestIntervalMin, RestIntervalMax, hpPercent);
         
         if (!isInRestPhase)
         {
             // LastRestTime starts at 0, so the first rest can begin as soon as Time.time passes
             // the interval.
-            if (Time.time - LastRestTime >= randomRestInterval)
+            if (Time.time - LastRestTime >= restInterval)
             {
                 
                 isInRestPhase = true;
@@ -173,8 +173,8 @@ public class Boss : MonoBehaviour
             // Wolves are summoned only while the player is at least SafeDistance away. Once the
             // player is close, the boss fights in melee.
             bool playerIsFar = Vector3.Distance(target.position, transform.position) >= SafeDistance;
-            float randomSpawnInterval = Mathf.Lerp(SpawnIntervalMin, SpawnIntervalMax, hpPercent);
-            if (playerIsFar && Time.time - LastSpawn > randomSpawnInterval)
+            float spawnInterval = Mathf.Lerp(SpawnIntervalMin, SpawnIntervalMax, hpPercent);
+            if (playerIsFar && Time.time - LastSpawn > spawnInterval)
             {
                 SetState($"Summoning");
                 SpawnWolf();
@@ -240,7 +240,7 @@ public class Boss : MonoBehaviour
             SetState("Idle");
         }
 
-        AnimatorContolling();
+        AnimatorControlling();
 
         if (navAgent.velocity.magnitude > 0.1f)
         {
@@ -270,12 +270,12 @@ public class Boss : MonoBehaviour
     {
         if (target == null) return;
         
-        Vector3 directionToBoss = (target.position - transform.position).normalized;
+        Vector3 directionToTarget = (target.position - transform.position).normalized;
         if (Vector3.Distance(transform.position, target.position) > StrikeDistance)
         {
             // The aim point is 0.8 of StrikeDistance short of the player, inside strike range. For
             // example, with StrikeDistance 2 the boss stops 1.6 units away.
-            Vector3 desiredPosition = target.position - directionToBoss * (StrikeDistance * 0.8f);
+            Vector3 desiredPosition = target.position - directionToTarget * (StrikeDistance * 0.8f);
             SetDestination(desiredPosition);
         }
         else
@@ -413,8 +413,8 @@ public class Boss : MonoBehaviour
     /// </summary>
     public void _Dodge()
     {
-        float randomDodgeProb = Mathf.Lerp(DodgeProbMin, DodgeProbMax, hpPercent);
-        if (randomDodgeProb < UnityEngine.Random.Range(0f, 1f))
+        float dodgeProb = Mathf.Lerp(DodgeProbMin, DodgeProbMax, hpPercent);
+        if (dodgeProb < UnityEngine.Random.Range(0f, 1f))
         {
             return;
         }
@@ -452,7 +452,7 @@ public class Boss : MonoBehaviour
     }
     
     // После вызова setdestination рабочий индикатор поворота это agent.velocity, который заполняется когда нужен поворот
-    void AnimatorContolling()
+    void AnimatorControlling()
     {
         if (target != null)
         {

@@ -47,8 +47,8 @@ public class PlayerGUI : MonoBehaviour
         }
         HpBar.sizeDelta = barTarget;
         // Tint uses the reached width fraction, which equals the requested percentage.
-        float percentToWidth = HpBar.sizeDelta.x/maxBarWidth;
-        colorGrading.colorFilter.value = filterByHpPercent.Evaluate(percentToWidth);
+        float widthPercent = HpBar.sizeDelta.x/maxBarWidth;
+        colorGrading.colorFilter.value = filterByHpPercent.Evaluate(widthPercent);
     }
 
     void Update(){

@@ -32,7 +32,7 @@ public class WolfSpawner : MonoBehaviour
             return null;
         }
         
-        Vector3 PlayerTransform = Player.Instance.transform.position;
+        Vector3 PlayerPosition = Player.Instance.transform.position;
         Transform FurthestPoint = null;
         float maxDistance = float.MinValue;
 
@@ -40,7 +40,7 @@ public class WolfSpawner : MonoBehaviour
         {
             if (point == null) continue;
             
-            float distance = Vector3.Distance(PlayerTransform, point.position);
+            float distance = Vector3.Distance(PlayerPosition, point.position);
             
 
             if (distance > maxDistance)
