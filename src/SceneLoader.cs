@@ -66,7 +66,7 @@ public class SceneLoader : MonoBehaviour
         Task loadTask = LoadNewSceneAsync(sceneName);
 
         // Ждем минимальное время показа экрана
-        Task minDisplayTask = Task.Delay((int)(5 * 1000));
+        Task minDisplayTask = Task.Delay(5 * 1000);
 
         // Ждем завершения обоих задач
         await Task.WhenAll(loadTask, minDisplayTask);

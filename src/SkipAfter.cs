@@ -32,7 +32,7 @@ public class SkipAfter : MonoBehaviour
     private IEnumerator FadeIn()
     {
         displaying = true;
-        Color target = new Vector4(1, 1, 1, 1);
+        Color target = Color.white;
 
         while (label.color != target)
         {

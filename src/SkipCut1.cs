@@ -44,7 +44,7 @@ public class SkipCut1 : MonoBehaviour
     IEnumerator FadeIn()
     {
         displaying = true;
-        Color target = new Vector4(1, 1, 1, 1);
+        Color target = Color.white;
         while (label.color != target)
         {
             label.color = Vector4.MoveTowards(label.color, target, Time.deltaTime*5);
